@@ -65,6 +65,14 @@ public class LocationCube : MonoBehaviour
     }
 
     /// <summary>
+    /// Removes the cube once its building is destroyed.
+    /// </summary>
+    public void Explode()
+    {
+        Destroy(gameObject);
+    }
+
+    /// <summary>
     /// Tapping or clicking the cube destroys its building and starts collapse checks.
     /// </summary>
     private void OnMouseUp()
