@@ -19,6 +19,7 @@ namespace UnityEngine
         /// </summary>
         public static Object Load(string path)
         {
+            if (_assets.TryGetValue(Folder(path), out Object asset)) return asset;
             string file = Directory.GetFiles(Folder(Path.GetDirectoryName(path)), Path.GetFileName(path) + ".*").FirstOrDefault();
             return file == null ? null : LoadFile(file);
         }
@@ -33,13 +34,18 @@ namespace UnityEngine
             return Path.Combine(AppContext.BaseDirectory, "Resources", path);
         }
 
+        /// <summary>
+        /// Keeps each asset under its path without the extension, so Load finds it again without
+        /// searching the folder.
+        /// </summary>
         private static Object LoadFile(string file)
         {
-            if (!_assets.ContainsKey(file))
+            string key = Path.ChangeExtension(file, null);
+            if (!_assets.ContainsKey(key))
             {
-                _assets[file] = Parse(file);
+                _assets[key] = Parse(file);
             }
-            return _assets[file];
+            return _assets[key];
         }
 
         /// <summary>
