@@ -103,7 +103,7 @@ public sealed class BuildingRules
             float lightness = 0.85f;
             if (berandom > 0.75f) lightness = 1;
             Color colour = Color.HSVToRGB(hue, chroma * 0.6f, lightness * 1f);
-            Color subduedColour = Color.HSVToRGB(hue, chroma * 0.6f, lightness * 1f);
+            Color subduedColour = Color.HSVToRGB(hue, chroma * 0.3f, lightness * 0.6f);
             Color iconColour = Color.HSVToRGB(hue, chroma * 0.35f, 1f);
 
             BuildingRule br = new BuildingRule(size, colour, subduedColour);

@@ -145,5 +145,12 @@ public class LocationMapTests
         Assert.True(group > 0);
         Assert.All(Cells(ring => ring == 3), cell => Assert.Equal(group, _map.GetAt(cell.x, cell.y).GetRoadgroup()));
         Assert.All(Cells(ring => ring == 10), cell => Assert.Equal(0, _map.GetAt(cell.x, cell.y).GetRoadgroup()));
+
+        // A building beside the inner road is working, and looks unlike an idle one.
+        LocationCube working = Cells(ring => ring == 4).Where(cell => Math.Abs(cell.x) != Math.Abs(cell.y))
+            .SelectMany(cell => CubesAt(cell.x, cell.y)).First();
+        Color colour = working.GetComponent<Renderer>().material.color;
+        Assert.Equal(BuildingRules.GetInstance.GetColour(working._colourId), colour);
+        Assert.NotEqual(BuildingRules.GetInstance.GetSubduedColour(working._colourId), colour);
     }
 }
