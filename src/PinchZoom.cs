@@ -15,7 +15,7 @@ public class PinchZoom : MonoBehaviour
             Touch t0 = Input.GetTouch(0);
             Touch t1 = Input.GetTouch(1);
 
-            if (t0.phase == TouchPhase.Began && t1.phase == TouchPhase.Began)
+            if (t0.phase == TouchPhase.Began || t1.phase == TouchPhase.Began)
             {
                 _lastDist = Vector2.Distance(t0.position, t1.position);
             }

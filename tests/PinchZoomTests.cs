@@ -37,6 +37,10 @@ public class PinchZoomTests
         Frame(300, TouchPhase.Began, TouchPhase.Began);
         Assert.Equal(5, Frame(250, TouchPhase.Moved, TouchPhase.Moved), 3);
         Assert.Equal(-10, Frame(350, TouchPhase.Moved, TouchPhase.Moved), 3);
+
+        // The second finger touches down a frame after the first.
+        Frame(200, TouchPhase.Stationary, TouchPhase.Began);
+        Assert.Equal(5, Frame(150, TouchPhase.Moved, TouchPhase.Moved), 3);
     }
 
     [Fact]
