@@ -23,7 +23,9 @@ public class LocationCube : MonoBehaviour
     {
         _colourId = ruleIndex;
 
-        // Loads a fresh material each call, so colour changes affect only this cube.
+        // Loads a fresh material each call, so colour changes affect only this cube; the copy the
+        // last call made is destroyed so copies don't pile up.
+        Destroy(GetComponent<Renderer>().material);
         GetComponent<Renderer>().material = (Material)Resources.Load("Materials/White");
 
         Color tempCol;

@@ -38,10 +38,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Acts at once: a GameObject leaves the scene with its components and children.
+        /// Acts at once: a GameObject leaves the scene with its components and children. Null is
+        /// ignored.
         /// </summary>
         public static void Destroy(Object obj)
         {
+            if (obj == null) return;
             obj._destroyed = true;
             if (obj is GameObject gameObject)
             {
