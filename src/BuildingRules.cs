@@ -139,29 +139,29 @@ public sealed class BuildingRules
 
     public Sprite GetIcon(int index)
     {
-        return _rules[(int)(index)].icon;
+        return _rules[index].icon;
     }
 
     public BuildingRule GetRule(int index)
     {
-        return _rules[(int)(index)];
+        return _rules[index];
     }
 
     public Color GetColour(int index)
     {
         if (index == 0) return Color.black;
-        return _rules[(int)(index)].colour;
+        return _rules[index].colour;
     }
 
     public Color GetSubduedColour(int index)
     {
         if (index == 0) return Color.black;
-        return _rules[(int)(index)].subduedColour;
+        return _rules[index].subduedColour;
     }
 
     public int GetSize(int index)
     {
         if (index == 0) return 1;
-        return _rules[(int)(index)].size;
+        return _rules[index].size;
     }
 }
